@@ -1,0 +1,48 @@
+using System;
+using System.IO;
+
+namespace FA_Analysis_Tool.SWEncryption
+{
+    /// <summary>
+    /// Opens the file itself and closes it on disposal. Other processes may read the file meanwhile
+    /// but not write to it.
+    /// </summary>
+    internal class EncryptedFileInputStream : EncryptedInputStream
+    {
+        public EncryptedFileInputStream(String fileName, Boolean preloadEncryptedContent = false)
+            : base(CreateFileInputStream(fileName), preloadEncryptedContent)
+        {
+        }
+
+        protected override void Dispose(Boolean disposing)
+        {
+            // Captured before base.Dispose. The base never disposes a plain (unencrypted) input,
+            // so this is what closes the file in that case.
+            Stream fileStream = InputStream;
+
+            base.Dispose(disposing);
+
+            if (disposing)
+            {
+                fileStream.Dispose();
+            }
+        }
+
+        public static FileStream CreateFileInputStream(String fileName)
+        {
+            try
+            {
+                FileStream inputFile =
+                    File.Open(fileName,
+                    FileMode.Open, FileAccess.Read, FileShare.Read);
+
+                return inputFile;
+            }
+            catch (Exception ex)
+            {
+                throw new ApplicationException("Error creating file input stream for " +
+                    fileName, ex);
+            }
+        }
+    }
+}
