@@ -1,0 +1,12 @@
+using System.Windows.Forms;
+
+namespace FA_Analysis_Tool
+{
+    public partial class frmHelp : Form
+    {
+        public frmHelp()
+        {
+            InitializeComponent();
+        }
+    }
+}

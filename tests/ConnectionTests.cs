@@ -1,0 +1,34 @@
+using System;
+using System.IO;
+using FA_Analysis_Tool.SWEncryption;
+using Xunit;
+
+namespace FA_Analysis_Tool.Tests
+{
+    public class ConnectionTests
+    {
+        [Fact]
+        public void PlainAndEncryptedConnectionFilesReadAlike()
+        {
+            TestSupport.NewWorkingDirectory();
+            String plain = TestSupport.WriteConnection("Plain", "Data Source=127.0.0.1,1433");
+            String encrypted = TestSupport.WriteConnection("Encrypted", "Data Source=127.0.0.1,1433");
+            EncryptionHelper.EncryptFile(encrypted, EncryptionHelper.EncryptionVersion1);
+
+            Assert.True(EncryptionHelper.IsFileEncrypted(encrypted));
+            Assert.Equal("Data Source=127.0.0.1,1433", Assert.Single(EncryptedXml.ReadFile(plain)).ConnectionString);
+            Assert.Equal("Data Source=127.0.0.1,1433", Assert.Single(EncryptedXml.ReadFile(encrypted)).ConnectionString);
+        }
+
+        [Fact]
+        public void AnUnreadableConnectionFileGivesNoConnection()
+        {
+            String directory = TestSupport.NewWorkingDirectory();
+            String broken = Path.Combine(directory, "broken.xml");
+            File.WriteAllText(broken, "<ArrayOfConnectionData><ConnectionData>");
+
+            Assert.Empty(EncryptedXml.ReadFile(broken));
+            Assert.Empty(EncryptedXml.ReadFile(Path.Combine(directory, "missing.xml")));
+        }
+    }
+}
