@@ -92,6 +92,23 @@ namespace FA_Analysis_Tool.Tests
             Assert.False(String.IsNullOrEmpty(result.ExceptionMessage));
         }
 
+        [Fact]
+        public void AReportThatCannotBeWrittenFailsTheAnalysisWithTheWritersError()
+        {
+            // Folders in the way of the full report's names for the next minute.
+            for (int second = 0; second < 60; second++)
+            {
+                Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments) +
+                    "\\FA_Analysis\\Device_Analysis_" + ControllerBase.GetDateString(DateTime.Now.AddSeconds(second), true) + ".pdf");
+            }
+
+            ControllerResult result = Analyze("pdf");
+
+            Assert.False(result.Success);
+            Assert.False(result.IsException);
+            Assert.StartsWith("Error: ", result.ErrorMessage);
+        }
+
         private static DataTable Measurements(params Double?[][] impedances)
         {
             DataTable table = new DataTable();

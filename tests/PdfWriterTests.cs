@@ -26,15 +26,5 @@ namespace FA_Analysis_Tool.Tests
             Assert.Contains("1 0 0 1 36 12 Tm (Line 56 ", pdf);
             Assert.Contains("1 0 0 1 36 782 Tm (Line 57 ", pdf);
         }
-
-        [Fact]
-        public void AFileThatCannotBeWrittenGivesItsError()
-        {
-            String directory = TestSupport.NewWorkingDirectory();
-
-            String error = new PdfWriter(60.0f, 12.0f, 14.0f, 842.0f, 1190.0f).Write(new List<String> { "x" }, Path.Combine(directory, "missing", "x.pdf"));
-
-            Assert.NotEqual("", error);
-        }
     }
 }
