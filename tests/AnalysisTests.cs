@@ -133,8 +133,9 @@ namespace FA_Analysis_Tool.Tests
         [Fact]
         public void AnalyzerComparesCompleteMeasurementsWithTheFirstCompleteOne()
         {
-            // The incomplete first row is skipped; the drop on electrode 3 is against the second.
-            AnalyzerResult flagged = Analyzer.Analyze(Measurements(Same(1, 0, null), Same(10), Same(12, 3, 4.5), Same(11)).Rows.Cast<DataRow>().ToList());
+            // The incomplete first row is skipped; the drop on electrode 3 is against the second
+            // row, not the one before it.
+            AnalyzerResult flagged = Analyzer.Analyze(Measurements(Same(1, 0, null), Same(10), Same(8), Same(8, 3, 4.5)).Rows.Cast<DataRow>().ToList());
             Assert.Equal(ResultType.DeviceFlagged, flagged.ResultValue);
             Assert.Equal(0.45, flagged.rMin, 10);
             Assert.Equal("A very long last name of this ", flagged.PatientName30);

@@ -82,9 +82,9 @@ namespace SqlServerStandIn
                         }
                     }
                 }
-                catch (IOException)
+                catch (Exception)
                 {
-                    // The client went away.
+                    // The client went away, or sent what this stand-in does not read: it is dropped.
                 }
             }
         }
@@ -325,7 +325,7 @@ namespace SqlServerStandIn
                     }
                 }
             }
-            catch (Exception ex) when (ex is SqliteException || ex is FormatException || ex is NotSupportedException)
+            catch (Exception ex)
             {
                 return Error(ex.Message);
             }
