@@ -49,8 +49,9 @@ namespace FA_Analysis_Tool.Tests
                 String.Format("    {0,-10}     {1,-12}   {2,-12}      {3,-16}  {4,-12}", 5, 1, 1, 1, 2),
                 String.Format("    {0,-10}     {1,-12}   {2,-12}      {3,-16}  {4,-12}", 2, 1, 0, 0, 1),
             };
-            Assert.Equal(counts, full.Where(line => line.StartsWith("    ") && line.Trim().All(c => Char.IsDigit(c) || c == ' ')));
-            Assert.Equal(counts, summary.Where(line => line.StartsWith("    ") && line.Trim().All(c => Char.IsDigit(c) || c == ' ')));
+            Func<String, Boolean> isCountLine = line => line.StartsWith("    ") && line.Trim().All(c => Char.IsDigit(c) || c == ' ');
+            Assert.Equal(counts, full.Where(isCountLine));
+            Assert.Equal(counts, summary.Where(isCountLine));
             Assert.Contains("Center ID        Center 7", summary);
 
             // Each device is listed under its match in the full report only.
