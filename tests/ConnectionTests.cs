@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using FA_Analysis_Tool.SWEncryption;
 using Xunit;
 
@@ -18,6 +19,23 @@ namespace FA_Analysis_Tool.Tests
             Assert.True(EncryptionHelper.IsFileEncrypted(encrypted));
             Assert.Equal("Data Source=127.0.0.1,1433", Assert.Single(EncryptedXml.ReadFile(plain)).ConnectionString);
             Assert.Equal("Data Source=127.0.0.1,1433", Assert.Single(EncryptedXml.ReadFile(encrypted)).ConnectionString);
+        }
+
+        [Fact]
+        public void AFileEncryptedWithVersion1DecryptsToItsOwnBytes()
+        {
+            String directory = TestSupport.NewWorkingDirectory();
+            String file = Path.Combine(directory, "data.bin");
+            byte[] original = Enumerable.Range(0, 1000).Select(index => (byte)index).ToArray();
+            File.WriteAllBytes(file, original);
+
+            EncryptionHelper.EncryptFile(file, EncryptionHelper.EncryptionVersion1);
+            Assert.True(EncryptionHelper.IsFileEncrypted(file));
+            Assert.NotEqual(original, File.ReadAllBytes(file));
+
+            EncryptionHelper.DecryptFile(file);
+            Assert.False(EncryptionHelper.IsFileEncrypted(file));
+            Assert.Equal(original, File.ReadAllBytes(file));
         }
 
         [Fact]

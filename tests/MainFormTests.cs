@@ -77,6 +77,57 @@ namespace FA_Analysis_Tool.Tests
         }
 
         [Fact]
+        public void APickedRunModeIsKeptAndShownByTheNextWindow()
+        {
+            TestSupport.NewWorkingDirectory();
+            TestSupport.WriteConnection("Alpha", "Data Source=127.0.0.1,1433");
+            Controller.RunMode = "Production";
+            using (frmMain form = OpenMainForm())
+            { ((ComboBox)Member(form, "cboRunMode")).SelectedItem = "Development"; }
+
+            Assert.Equal("Development", Controller.RunMode);
+            using (frmMain form = OpenMainForm())
+            { Assert.Equal("Development", ((ComboBox)Member(form, "cboRunMode")).SelectedItem); }
+        }
+
+        [Fact]
+        public void ClosingSavesCenterAndUserNameUnlessAnAnalysisRuns()
+        {
+            TestSupport.NewWorkingDirectory();
+            TestSupport.WriteConnection("Alpha", "Data Source=127.0.0.1,1433");
+            // New each run, so that no earlier run's settings can pass for this one's.
+            String center = "Center " + Guid.NewGuid().ToString("N");
+            using (frmMain form = OpenMainForm())
+            {
+                Func<FormClosingEventArgs> closing = () =>
+                {
+                    FormClosingEventArgs e = new FormClosingEventArgs(CloseReason.UserClosing, false);
+                    form.GetType().GetMethod("frmMain_FormClosing", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new Object[] { form, e });
+                    return e;
+                };
+                FieldInfo running = form.GetType().GetField("mbAnalysisRunning", BindingFlags.Instance | BindingFlags.NonPublic);
+                ((TextBox)Member(form, "txtCenterId")).Text = $"  {center} ";
+                ((TextBox)Member(form, "txtUserName")).Text = " Tester  ";
+
+                running.SetValue(form, true);
+                Assert.True(closing().Cancel);
+                running.SetValue(form, false);
+                Assert.False(closing().Cancel);
+            }
+
+            // Trimmed as they are kept: the settings file may lose the spaces by itself.
+            Assert.Equal(center, Properties.Settings.Default.CenterId);
+            Assert.Equal("Tester", Properties.Settings.Default.UserName);
+            // The next window reads what was saved, not what this process still holds.
+            Properties.Settings.Default.Reload();
+            using (frmMain form = OpenMainForm())
+            {
+                Assert.Equal(center, ((TextBox)Member(form, "txtCenterId")).Text);
+                Assert.Equal("Tester", ((TextBox)Member(form, "txtUserName")).Text);
+            }
+        }
+
+        [Fact]
         public void TheHelpIconShowsTheHelpOverTheWindowUntilItsButtonClosesIt()
         {
             TestSupport.NewWorkingDirectory();
