@@ -17,9 +17,9 @@ namespace FA_Analysis_Tool.Tests
             return form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
         }
 
-        private static void Raise(Form form, String handler)
+        private static void Raise(Form form, String handler, EventArgs e = null)
         {
-            form.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new Object[] { form, EventArgs.Empty });
+            form.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new Object[] { form, e ?? EventArgs.Empty });
         }
 
         private static frmMain OpenMainForm()
@@ -102,7 +102,7 @@ namespace FA_Analysis_Tool.Tests
                 Func<FormClosingEventArgs> closing = () =>
                 {
                     FormClosingEventArgs e = new FormClosingEventArgs(CloseReason.UserClosing, false);
-                    form.GetType().GetMethod("frmMain_FormClosing", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new Object[] { form, e });
+                    Raise(form, "frmMain_FormClosing", e);
                     return e;
                 };
                 FieldInfo running = form.GetType().GetField("mbAnalysisRunning", BindingFlags.Instance | BindingFlags.NonPublic);
@@ -149,8 +149,7 @@ namespace FA_Analysis_Tool.Tests
                 };
                 timer.Start();
 
-                form.GetType().GetMethod("picHelp_MouseUp", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .Invoke(form, new Object[] { form, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
+                Raise(form, "picHelp_MouseUp", new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
 
                 Assert.NotNull(help);
                 Assert.Same(form, owner);
