@@ -14,7 +14,7 @@ namespace FA_Analysis_Tool
             byte[] bIv = Encoding.ASCII.GetBytes(AESIV);
             byte[] bKey = Encoding.ASCII.GetBytes(AESKEY);
 
-            ICryptoTransform Encryptor = new RijndaelManaged()
+            using (RijndaelManaged oAes = new RijndaelManaged()
             {
                 KeySize = 256,
                 BlockSize = 128,
@@ -22,11 +22,13 @@ namespace FA_Analysis_Tool
                 Padding = PaddingMode.PKCS7,
                 IV = bIv,
                 Key = bKey,
-            }.CreateEncryptor();
-
-            byte[] bData = Encoding.UTF8.GetBytes($"{val}⁞{DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ")}");
-            byte[] transformed = Encryptor.TransformFinalBlock(bData, 0, bData.Length);
-            return Convert.ToBase64String(transformed).Replace('+', '-').Replace('/', '_').Replace('=', '~');
+            })
+            using (ICryptoTransform Encryptor = oAes.CreateEncryptor())
+            {
+                byte[] bData = Encoding.UTF8.GetBytes($"{val}⁞{DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ")}");
+                byte[] transformed = Encryptor.TransformFinalBlock(bData, 0, bData.Length);
+                return Convert.ToBase64String(transformed).Replace('+', '-').Replace('/', '_').Replace('=', '~');
+            }
         }
 
         public static string Decrypt(string val)
@@ -34,7 +36,7 @@ namespace FA_Analysis_Tool
             byte[] bIv = Encoding.ASCII.GetBytes(AESIV);
             byte[] bKey = Encoding.ASCII.GetBytes(AESKEY);
 
-            ICryptoTransform Decryptor = new RijndaelManaged()
+            using (RijndaelManaged oAes = new RijndaelManaged()
             {
                 KeySize = 256,
                 BlockSize = 128,
@@ -42,11 +44,13 @@ namespace FA_Analysis_Tool
                 Padding = PaddingMode.PKCS7,
                 IV = bIv,
                 Key = bKey,
-            }.CreateDecryptor();
-
-            byte[] bData = System.Convert.FromBase64CharArray(val.Replace('-', '+').Replace('_', '/').Replace('~', '=').ToCharArray(), 0, val.Length);
-            byte[] decrypted = Decryptor.TransformFinalBlock(bData, 0, bData.Length);
-            return Encoding.UTF8.GetString(decrypted).Split('⁞')[0];
+            })
+            using (ICryptoTransform Decryptor = oAes.CreateDecryptor())
+            {
+                byte[] bData = System.Convert.FromBase64CharArray(val.Replace('-', '+').Replace('_', '/').Replace('~', '=').ToCharArray(), 0, val.Length);
+                byte[] decrypted = Decryptor.TransformFinalBlock(bData, 0, bData.Length);
+                return Encoding.UTF8.GetString(decrypted).Split('⁞')[0];
+            }
         }
     }
 }

@@ -146,9 +146,9 @@ namespace FA_Analysis_Tool
         {
             if (this.DisplayRectangle.Width == 0 || this.DisplayRectangle.Height == 0)
                 return;
-            LinearGradientBrush brush = new LinearGradientBrush(this.DisplayRectangle,
-                Color.Cyan, Color.FromArgb(0, 160, 255), LinearGradientMode.Horizontal);
-            e.Graphics.FillRectangle(brush, this.DisplayRectangle);
+            using (LinearGradientBrush brush = new LinearGradientBrush(this.DisplayRectangle,
+                Color.Cyan, Color.FromArgb(0, 160, 255), LinearGradientMode.Horizontal))
+                e.Graphics.FillRectangle(brush, this.DisplayRectangle);
         }
 
         private void btnExit_Click(object sender, EventArgs e)
@@ -161,7 +161,9 @@ namespace FA_Analysis_Tool
             moController.ProgressChanged += new ProgressEventHandler(Controller_ProgressChanged);
 
             mbAnalysisRunning = true;
-            new Thread(() => { DoAnalysis(); })
+            string sCenterId = txtCenterId.Text, sRadiusId = txtRadiusId.Text, sUserName = txtUserName.Text;
+            bool bPdf = chkPdf.Checked, bIncludeName = chkIncludeName.Checked;
+            new Thread(() => { DoAnalysis(sCenterId, sRadiusId, sUserName, bPdf, bIncludeName); })
             {
                 Name = "DoAnalysis"
             }.Start();
@@ -209,15 +211,15 @@ namespace FA_Analysis_Tool
                                 bRadiusIdValid && bUserNameEntered && (msDbConnectionPath.Length > 0);
             btnExit.Enabled = (!mbAnalysisRunning);
         }
-        private void DoAnalysis()
+        private void DoAnalysis(string sCenterId, string sRadiusId, string sUserName, bool bPdf, bool bIncludeName)
         {
             ControllerResult oResult = moController.DoAnalysis(
-                txtCenterId.Text.Trim(),
-                txtRadiusId.Text, 
+                sCenterId.Trim(),
+                sRadiusId, 
                 msDbConnectionPath,
                 null,
-                txtUserName.Text,
-                chkPdf.Checked ? (chkIncludeName.Checked ? "pdf" : "pdfNoName") : "RadiusReport");
+                sUserName,
+                bPdf ? (bIncludeName ? "pdf" : "pdfNoName") : "RadiusReport");
             if (!oResult.Success)
             {
                 string sMessage = oResult.ErrorMessage;
@@ -228,7 +230,7 @@ namespace FA_Analysis_Tool
                 sMessage += "\r\n\r\nPlease retry.";
                 this.Invoke(new Action(() => { ShowMessage(sMessage); }));
             }
-            else if (chkPdf.Checked)
+            else if (bPdf)
                 this.Invoke(new Action(() => { ShowReport(oResult.Report); }));
             else
                 this.Invoke(new Action(() => { ShowMessage("Submission complete."); }));

@@ -19,6 +19,13 @@ namespace FA_Analysis_Tool.Tests
             Assert.True(EncryptionHelper.IsFileEncrypted(encrypted));
             Assert.Equal("Data Source=127.0.0.1,1433", Assert.Single(EncryptedXml.ReadFile(plain)).ConnectionString);
             Assert.Equal("Data Source=127.0.0.1,1433", Assert.Single(EncryptedXml.ReadFile(encrypted)).ConnectionString);
+
+            foreach (String file in new[] { plain, encrypted })
+            {
+                FileStream stream = File.OpenRead(file);
+                new EncryptedInputStream(stream).Dispose();
+                Assert.False(stream.CanRead);
+            }
         }
 
         [Fact]

@@ -16,8 +16,8 @@ namespace FA_Analysis_Tool.SWEncryption
 
         protected override void Dispose(Boolean disposing)
         {
-            // Captured before base.Dispose. The base never disposes a plain (unencrypted) input,
-            // so this is what closes the file in that case.
+            // Captured before base.Dispose, which closes the file itself; closing it again does
+            // nothing.
             Stream fileStream = InputStream;
 
             base.Dispose(disposing);

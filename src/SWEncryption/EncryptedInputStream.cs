@@ -93,6 +93,9 @@ namespace FA_Analysis_Tool.SWEncryption
                         _preloadedStream.Dispose();
                     }
                 }
+
+                // Closes plain input, and the input of a CryptoStream whose disposal failed above.
+                _inputStream.Dispose();
             }
 
             base.Dispose(disposing);

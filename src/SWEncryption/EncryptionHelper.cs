@@ -160,7 +160,9 @@ namespace FA_Analysis_Tool.SWEncryption
             }
             catch (Exception ex)
             {
-                DeleteIfExists(outputFileName);
+                // Once the original is deleted, the output holds the only copy of the data.
+                if (File.Exists(fileName))
+                    DeleteIfExists(outputFileName);
                 throw new ApplicationException("Error encrypting file " + fileName, ex);
             }
         }
@@ -244,7 +246,9 @@ namespace FA_Analysis_Tool.SWEncryption
             }
             catch (Exception ex)
             {
-                DeleteIfExists(outputFileName);
+                // Once the original is deleted, the output holds the only copy of the data.
+                if (File.Exists(fileName))
+                    DeleteIfExists(outputFileName);
                 throw new ApplicationException("Error decrypting file " + fileName, ex);
             }
         }
