@@ -14,20 +14,6 @@ namespace FA_Analysis_Tool.SWEncryption
         {
         }
 
-        protected override void Dispose(Boolean disposing)
-        {
-            // Captured before base.Dispose, which closes the file itself; closing it again does
-            // nothing.
-            Stream fileStream = InputStream;
-
-            base.Dispose(disposing);
-
-            if (disposing)
-            {
-                fileStream.Dispose();
-            }
-        }
-
         public static FileStream CreateFileInputStream(String fileName)
         {
             try
