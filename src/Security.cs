@@ -47,7 +47,7 @@ namespace FA_Analysis_Tool
             })
             using (ICryptoTransform Decryptor = oAes.CreateDecryptor())
             {
-                byte[] bData = System.Convert.FromBase64CharArray(val.Replace('-', '+').Replace('_', '/').Replace('~', '=').ToCharArray(), 0, val.Length);
+                byte[] bData = Convert.FromBase64CharArray(val.Replace('-', '+').Replace('_', '/').Replace('~', '=').ToCharArray(), 0, val.Length);
                 byte[] decrypted = Decryptor.TransformFinalBlock(bData, 0, bData.Length);
                 return Encoding.UTF8.GetString(decrypted).Split('⁞')[0];
             }

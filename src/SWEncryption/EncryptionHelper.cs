@@ -1,8 +1,5 @@
-using FA_Analysis_Tool.SWEncryption;
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Security.Cryptography;
 
 namespace FA_Analysis_Tool.SWEncryption
@@ -513,7 +510,7 @@ namespace FA_Analysis_Tool.SWEncryption
         /// <returns>Non FIPS-compliant RC2 encryption algorithm</returns>
         internal static SymmetricAlgorithm CreateProvider(Byte[] iv = null)
         {
-            RC2 rc = (RC2)RC2.Create();
+            RC2 rc = RC2.Create();
 
             rc.KeySize = KeySize;
             rc.EffectiveKeySize = KeySize;
