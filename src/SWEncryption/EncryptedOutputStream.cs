@@ -29,11 +29,11 @@ namespace FA_Analysis_Tool.SWEncryption
 
                 SymmetricAlgorithm provider =
                     EncryptionHelper.CreateProvider(encryptionVersion, null);
-                // The IV is written in clear so the reader can rebuild the decryptor. Two bytes of
-                // value 36 follow it, and the reader's header check must expect this same layout.
+                // The IV is written in clear so the reader can rebuild the decryptor. Two separator
+                // bytes follow it, and the reader's header check must expect this same layout.
                 _outputStream.Write(provider.IV, 0, provider.IV.Length);
-                _outputStream.WriteByte(36);
-                _outputStream.WriteByte(36);
+                _outputStream.WriteByte(EncryptionHelper.EncryptionSeparator);
+                _outputStream.WriteByte(EncryptionHelper.EncryptionSeparator);
 
                 _encryptedStream = new CryptoStream(_outputStream,
                     provider.CreateEncryptor(), CryptoStreamMode.Write);
