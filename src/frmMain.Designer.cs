@@ -22,7 +22,7 @@ namespace FA_Analysis_Tool
             this.lblUserName = new System.Windows.Forms.Label();
             this.lblRadiusID = new System.Windows.Forms.Label();
             this.lblCenterID = new System.Windows.Forms.Label();
-            this.label1 = new System.Windows.Forms.Label();
+            this.lblDatabase = new System.Windows.Forms.Label();
             this.progBar = new System.Windows.Forms.ProgressBar();
             this.lblProgress = new System.Windows.Forms.Label();
             this.btnStart = new System.Windows.Forms.Button();
@@ -85,16 +85,16 @@ namespace FA_Analysis_Tool
             this.lblCenterID.TabIndex = 0;
             this.lblCenterID.Text = "Center Name or Center ID";
             // 
-            // label1
+            // lblDatabase
             // 
-            this.label1.AutoSize = true;
-            this.label1.BackColor = System.Drawing.Color.Transparent;
-            this.label1.Location = new System.Drawing.Point(438, 118);
-            this.label1.Margin = new System.Windows.Forms.Padding(4, 0, 4, 0);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(170, 20);
-            this.label1.TabIndex = 6;
-            this.label1.Text = "SoundWave Database";
+            this.lblDatabase.AutoSize = true;
+            this.lblDatabase.BackColor = System.Drawing.Color.Transparent;
+            this.lblDatabase.Location = new System.Drawing.Point(438, 118);
+            this.lblDatabase.Margin = new System.Windows.Forms.Padding(4, 0, 4, 0);
+            this.lblDatabase.Name = "lblDatabase";
+            this.lblDatabase.Size = new System.Drawing.Size(170, 20);
+            this.lblDatabase.TabIndex = 6;
+            this.lblDatabase.Text = "SoundWave Database";
             // 
             // progBar
             // 
@@ -289,7 +289,7 @@ namespace FA_Analysis_Tool
             this.Controls.Add(this.btnStart);
             this.Controls.Add(this.lblProgress);
             this.Controls.Add(this.progBar);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.lblDatabase);
             this.Controls.Add(this.txtUserName);
             this.Controls.Add(this.lblUserName);
             this.Controls.Add(this.lblRadiusID);
@@ -321,7 +321,7 @@ namespace FA_Analysis_Tool
         private System.Windows.Forms.Label lblUserName;
         private System.Windows.Forms.Label lblRadiusID;
         private System.Windows.Forms.Label lblCenterID;
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label lblDatabase;
         private System.Windows.Forms.ProgressBar progBar;
         private System.Windows.Forms.Label lblProgress;
         private System.Windows.Forms.Button btnStart;
