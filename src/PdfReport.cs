@@ -272,42 +272,42 @@ namespace FA_Analysis_Tool
         private static void CreateDetailSection(Boolean includeName, Boolean V1, List<String>[] reportLines, ref List<String> lines)
         {
             int iOffset;
-            String sFormat;
+            String sColumnHeader;
 
             if (V1)
             { iOffset = 0; }
             else
             { iOffset = 5; }
             if (includeName)
-            { sFormat = String.Format("{0,-31}{1,-18}{2,-17}{3,-12}", "Patient Name", "IntelliLink ID", "Serial Number", "Implant Side"); }
+            { sColumnHeader = String.Format("{0,-31}{1,-18}{2,-17}{3,-12}", "Patient Name", "IntelliLink ID", "Serial Number", "Implant Side"); }
             else
-            { sFormat = String.Format("{0,-18}{1,-17}{2,-12}", "IntelliLink ID", "Serial Number", "Implant Side"); }
+            { sColumnHeader = String.Format("{0,-18}{1,-17}{2,-12}", "IntelliLink ID", "Serial Number", "Implant Side"); }
             lines.Add(mSeparator);
             lines.Add("");
             lines.Add("High Match Device List");
             lines.Add("");
-            lines.Add(sFormat);
+            lines.Add(sColumnHeader);
             for (int index = 0; index < reportLines[iOffset + 1].Count; index++)
             { lines.Add(reportLines[iOffset + 1][index]); }
             lines.Add(mSeparator);
             lines.Add("");
             lines.Add("Moderate Match Device List");
             lines.Add("");
-            lines.Add(sFormat);
+            lines.Add(sColumnHeader);
             for (int index = 0; index < reportLines[iOffset + 2].Count; index++)
             { lines.Add(reportLines[iOffset + 2][index]); }
             lines.Add(mSeparator);
             lines.Add("");
             lines.Add("Not Enough Measurements to Analyze");
             lines.Add("");
-            lines.Add(sFormat);
+            lines.Add(sColumnHeader);
             for (int index = 0; index < reportLines[iOffset + 3].Count; index++)
             { lines.Add(reportLines[iOffset + 3][index]); }
             lines.Add(mSeparator);
             lines.Add("");
             lines.Add("No Problem Detected");
             lines.Add("");
-            lines.Add(sFormat);
+            lines.Add(sColumnHeader);
             for (int index = 0; index < reportLines[iOffset + 4].Count; index++)
             { lines.Add(reportLines[iOffset + 4][index]); }
         }
