@@ -18,11 +18,8 @@ namespace FA_Analysis_Tool.SWEncryption
         {
             try
             {
-                FileStream inputFile =
-                    File.Open(fileName,
+                return File.Open(fileName,
                     FileMode.Open, FileAccess.Read, FileShare.Read);
-
-                return inputFile;
             }
             catch (Exception ex)
             {

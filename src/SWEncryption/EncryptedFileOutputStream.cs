@@ -36,10 +36,8 @@ namespace FA_Analysis_Tool.SWEncryption
         {
             try
             {
-                FileStream outputFile = File.Open(fileName,
+                return File.Open(fileName,
                     FileMode.Create, FileAccess.Write, FileShare.None);
-
-                return outputFile;
             }
             catch (Exception ex)
             {
